@@ -1,0 +1,23 @@
+/*
+ * A plain data holder for one touch gesture: finger, positions, timing, swipe, pinch and twist
+ * values, and the object and camera picked. It has no behaviour of its own.
+ */
+using UnityEngine;
+
+public class Gesture 
+{
+	public int fingerIndex;
+	public int touchCount;
+	public Vector2 startPosition;
+	public Vector2 position;
+		public Vector2 deltaPosition;
+	public float actionTime;
+	public float deltaTime;
+	public float swipeLength;
+	public Vector2 swipeVector;
+	public float deltaPinch;
+	public float twistAngle;
+	public float twoFingerDistance;
+	public GameObject pickObject;
+	public Camera pickCamera;
+}
