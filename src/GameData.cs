@@ -130,6 +130,7 @@ public class GameData
         cLvShowedTip = false;
         bestJew = PlayerPrefs.GetInt("bestjew", 4);
         mapType = PlayerPrefs.GetInt("mapType", 2);
+        bestScore = long.Parse(PlayerPrefs.GetString("bestScore", "0"));
 
         // A missing key gives "0"; a stored value that is not a whole number makes long.Parse
         // throw.

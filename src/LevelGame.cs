@@ -7,7 +7,7 @@ using UnityEngine;
 public class LevelGame: MonoBehaviour
 {
     public GameObject madLevelRoot;
-    private string cLvName=string.Empty;
+    public string cLvName=string.Empty;
     void Start () 
     {
 	

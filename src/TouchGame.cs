@@ -1480,6 +1480,7 @@ public class TouchGame : MonoBehaviour {
 		GameData.getInstance().clearGame();
 
 		if(testmode){
+			GameData.getInstance().resetData();
 			Application.LoadLevel(Application.loadedLevelName);
 
 		}
