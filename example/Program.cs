@@ -319,6 +319,10 @@ public class Host
 			Vector3 finger = GameObject.Find("hand").transform.position;
 			if (finger.x > -2 && finger.x < 2)
 				s.Append("finger at " + Mathf.FloorToInt((finger.x + 1.92f) / 0.64f) + " " + Mathf.FloorToInt((2.56f + grid.transform.position.y - finger.y) / 0.64f) + "\n");
+			s.Append("red plus on:");
+			for (int i = 1; i <= 3; i++)
+				s.Append(GameObject.Find("redplus" + i) != null ? " " + GameObject.Find("redplus" + i).transform.parent.name : string.Empty);
+			s.Append("\n");
 			if (GameObject.Find("gameover").transform.position.y < 4)
 				s.Append("shown: gameover\n");
 		}

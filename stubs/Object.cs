@@ -83,6 +83,8 @@ namespace UnityEngine
 		public readonly Transform transform;
 		internal readonly List<Component> components = new List<Component>();
 		internal bool kept;
+		private static int made;
+		private readonly int order = ++made;
 		public bool activeSelf { get; private set; } = true;
 
 		public GameObject(string name = "GameObject") : this(name, true)
@@ -163,12 +165,14 @@ namespace UnityEngine
 				Engine.call(b, methodName);
 		}
 
+		// Of several with that name, the newest, so a piece that is being destroyed yields to its successor.
 		public static GameObject Find(string name)
 		{
+			GameObject found = null;
 			foreach (GameObject g in Engine.objects(false))
-				if (g.name == name)
-					return g;
-			return null;
+				if (g.name == name && (found == null || g.order > found.order))
+					found = g;
+			return found;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
