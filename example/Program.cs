@@ -91,7 +91,7 @@ public class Host
 		return string.Empty;
 	}
 
-	public static string click(string name)
+	private static string click(string name)
 	{
 		foreach (GameObject g in Engine.objects(false))
 		{
@@ -302,7 +302,7 @@ public class Host
 		return "-";
 	}
 
-	public static string screen()
+	private static string screen()
 	{
 		StringBuilder s = new StringBuilder("== " + Application.loadedLevelName + " ==\n");
 		GameObject grid = GameObject.Find("gridbg");

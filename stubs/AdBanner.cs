@@ -6,11 +6,8 @@ using System;
 
 public static class AdBanner
 {
-	public static bool visible;
-
 	public static void show(bool value)
 	{
-		visible = value;
 		Console.WriteLine(value ? "[ad] banner shown" : "[ad] banner hidden");
 	}
 }

@@ -15,7 +15,7 @@ namespace UnityEngine
 	{
 		public static float time;
 		public static float deltaTime = 0.02f;
-		public static int frameCount;
+		private static int frameCount;
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
