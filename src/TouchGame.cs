@@ -218,7 +218,7 @@ public class TouchGame : MonoBehaviour {
 					mapData[tcol][trow] = 0;
 					removeCGrid(tcol,trow);
 					refreshEage();
-					showScore("+200",moneyC.transform.position,2);
+					showScore("+100",moneyC.transform.position,2);
 					GameData.getInstance().cCoin += 100;
 					PlayerPrefs.SetString("coin",GameData.getInstance().cCoin.ToString());
 					lb_coin.text = GameData.getInstance().cCoin.ToString();
