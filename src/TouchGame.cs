@@ -38,7 +38,7 @@ public class TouchGame : MonoBehaviour {
 
 
 	int cJewNo,cPreviewNo,ready1No,ready2No;
-	Dictionary<string,int> checkedDick;
+	Dictionary<string,int> checkedDict;
 	public List<List<int>> mapData = new List<List<int>>();
 	List<GameObject> combineObjects;
 	int cCombineResult;
@@ -1316,7 +1316,7 @@ public class TouchGame : MonoBehaviour {
 			_st = jewType;
 		}
 
-		checkedDick = new Dictionary<string,int> ();
+		checkedDict = new Dictionary<string,int> ();
 		cCombinedJews = new int[2000];
 		wait4check = new List<int[]> ();
 
@@ -1405,7 +1405,7 @@ public class TouchGame : MonoBehaviour {
 					_maxSt = 202;
 				}
 				_st ++;
-				checkedDick[xx + "_" + yy] = 0;
+				checkedDict[xx + "_" + yy] = 0;
 				cCombineResult = _st;
 
 				stopAdd = true;
@@ -1413,7 +1413,7 @@ public class TouchGame : MonoBehaviour {
 				//单独激活型的道具
 				if(combineObjects.Count < 3){
 					_st++;
-					checkedDick[xx + "_" + yy] = 0;
+					checkedDict[xx + "_" + yy] = 0;
 					if(_st == maxN && combineObjects.Count < 3){
 						_maxSt = 202;
 						_st = 200;
@@ -1555,7 +1555,7 @@ public class TouchGame : MonoBehaviour {
 	void check4(int xx, int yy, int type)
 	{
 		int hasDone = 0;
-		checkedDick.TryGetValue (xx + "_" + yy, out hasDone);
+		checkedDict.TryGetValue (xx + "_" + yy, out hasDone);
 
 		if (hasDone != 0) {
 			return;
@@ -1564,7 +1564,7 @@ public class TouchGame : MonoBehaviour {
 		if (yy - 1 >= 0) {
 			string thkStr = xx + "_" + (yy-1).ToString();
 			hasDone = 0;
-			checkedDick.TryGetValue(thkStr,out hasDone);
+			checkedDict.TryGetValue(thkStr,out hasDone);
 			if(hasDone == 0){
 				int typeNo = mapData[xx][yy-1];
 				if(typeNo == type){
@@ -1578,7 +1578,7 @@ public class TouchGame : MonoBehaviour {
 		if (yy + 1 <= 5) {
 			string thkStr = xx + "_" + (yy+1).ToString();
 			hasDone = 0;
-			checkedDick.TryGetValue(thkStr,out hasDone);
+			checkedDict.TryGetValue(thkStr,out hasDone);
 			if(hasDone == 0){
 				int typeNo = mapData[xx][yy+1];
 				if(typeNo == type){
@@ -1591,7 +1591,7 @@ public class TouchGame : MonoBehaviour {
 		if (xx - 1 >= 0) {
 			string thkStr = (xx-1).ToString() + "_" + yy;
 			hasDone = 0;
-			checkedDick.TryGetValue(thkStr,out hasDone);
+			checkedDict.TryGetValue(thkStr,out hasDone);
 			if(hasDone == 0){
 				int typeNo = mapData[xx-1][yy];
 				if(typeNo == type){
@@ -1604,7 +1604,7 @@ public class TouchGame : MonoBehaviour {
 		if (xx+1 <=5) {
 			string thkStr = (xx+1).ToString() + "_" + yy;
 			hasDone = 0;
-			checkedDick.TryGetValue(thkStr,out hasDone);
+			checkedDict.TryGetValue(thkStr,out hasDone);
 			if(hasDone == 0){
 				int typeNo = mapData[xx+1][yy];
 				if(typeNo == type){
@@ -1615,7 +1615,7 @@ public class TouchGame : MonoBehaviour {
 			}
 		}
 
-		checkedDick[xx + "_" + yy] = 1;
+		checkedDict[xx + "_" + yy] = 1;
 	}
 	#endregion
 
