@@ -237,11 +237,11 @@ public class GameData
     /// </summary>
     public void addKill(int type, int num)
     {
-        long naok = long.Parse(PlayerPrefs.GetString("monsterkilled_" + type + "_"+mapType, "0"));
+        long nKilled = long.Parse(PlayerPrefs.GetString("monsterkilled_" + type + "_"+mapType, "0"));
         switch (type)
         {
             case 1001:
-                PlayerPrefs.SetString("monsterkilled_" + type + "_"+mapType, (naok + num).ToString());
+                PlayerPrefs.SetString("monsterkilled_" + type + "_"+mapType, (nKilled + num).ToString());
                 break;
 
             case 1002:

@@ -1238,14 +1238,14 @@ public class TouchGame : MonoBehaviour {
 				int tyy = int.Parse(tnames[2]);
 				checkCombine(txx,tyy,mapData[txx][tyy],true);
 				GameObject tj200 = null;
-				int tnok = 0;
+				int killedType = 0;
 				foreach(GameObject tj in combineObjects){
 					if(tj != null && tj.tag != "Untagged"){
 						tnames = tj.name.Split("_"[0]);
 						txx = int.Parse(tnames[1]);
 						tyy = int.Parse(tnames[2]);
 						if(mapData[txx][tyy]<1000) continue;
-						tnok = mapData[txx][tyy];
+						killedType = mapData[txx][tyy];
 						GameObject tobjx = Resources.Load("j" + 200 + "_"+ GameData.mapType) as GameObject;
 						tobjx = Instantiate(tobjx,tj.transform.position,Quaternion.identity) as GameObject;
 						tobjx.transform.position = setPos(tobjx,txx,tyy,true);
@@ -1261,8 +1261,8 @@ public class TouchGame : MonoBehaviour {
 						GameData.getInstance().addJewNo(200);
 					}
 				}//遍历删掉了其他的Monster
-				if(tnok >= 1000){
-					GameData.getInstance().addKill(tnok,combineObjects.Count);
+				if(killedType >= 1000){
+					GameData.getInstance().addKill(killedType,combineObjects.Count);
 				}
 				combineObjects.Clear();
 				cCombineResult = 0;
@@ -1368,11 +1368,11 @@ public class TouchGame : MonoBehaviour {
 				_combineObjects.Add(tcon);
 			}
 
-			int kk = 3;
+			int minCount = 3;
 			if(jewType != -1){
-				kk = 1;
+				minCount = 1;
 			}
-			if(_combineObjects.Count >= kk){
+			if(_combineObjects.Count >= minCount){
 				//添加
 				foreach(GameObject tco in _combineObjects){
 					if(tco != null){
@@ -1395,11 +1395,11 @@ public class TouchGame : MonoBehaviour {
 				}//添加到同类列表
 				if(_combineObjects.Count < 3)return;	//单个怪并没有摧毁别的单位，这种情况不满足条件
 
-				int _bb = _st;
-				if(_bb >= 200){
-					_bb = _bb-200+1;
+				int _level = _st;
+				if(_level >= 200){
+					_level = _level-200+1;
 				}
-				combineScore += _bb*100*_combineObjects.Count;
+				combineScore += _level*100*_combineObjects.Count;
 				if(_st == 1001){
 					_st = 200;
 					_maxSt = 202;
