@@ -1305,9 +1305,8 @@ public class TouchGame : MonoBehaviour {
 	#endregion
 
 	#region 检测是不是可以合成
-	void checkCombine(int xx, int yy,int isSpecial = -1,bool isAutoCheck = false)	//判断激动需要搞几个的时候用的特殊开关
+	void checkCombine(int xx, int yy,int jewType = -1,bool isAutoCheck = false)	//判断激动需要搞几个的时候用的特殊开关
 	{
-		int jewType = isSpecial;
 		combineScore = 0;
 		int _st = 0;
 		if (jewType == -1) {
