@@ -231,7 +231,7 @@ public class Host
 		GameObject cam = make("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>().orthographicSize = 4;
-		foreach (string name in new string[] { "mainbg", "engerybarC", "grideage", "jcontainer", "combineanim", "combineanim2", "explodeanim", "detailContainer", "fx_light" })
+		foreach (string name in new string[] { "engerybarC", "grideage", "jcontainer", "combineanim", "combineanim2", "explodeanim", "detailContainer", "fx_light" })
 			make(name);
 		make("selected", null, -1000);
 		make("hand", null, -1000);

@@ -136,7 +136,6 @@ public class TouchGame : MonoBehaviour {
 			}
 
 			if(GameData.isTutorial){
-				bool _ext = false;
 				switch(tutorStep){
 				case 1:
 					if(tcol == 1 && trow == 5){
@@ -687,10 +686,8 @@ public class TouchGame : MonoBehaviour {
 
 	#region 初始化界面
 	void initView(){
-		float ratio = (float)Screen.width / Screen.height;
 
 		energybarC = GameObject.Find("engerybarC");
-		GameObject tbg = GameObject.Find("mainbg");
 		moneyC = GameObject.Find("moneyC");
 		bg = GameObject.Find("gridbg");
 		groundbg = Resources.Load("g10bg_" + GameData.mapType) as GameObject;
@@ -1607,7 +1604,6 @@ public class TouchGame : MonoBehaviour {
 			if(hasDone == 0){
 				int typeNo = mapData[xx+1][yy];
 				if(typeNo == type){
-					bool isdea = checkDead(xx+1,yy,type);
 					int[] ctt = {xx+1,yy};
 					wait4check.Add(ctt);
 				}
